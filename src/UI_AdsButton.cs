@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UI_AdsButton : MonoBehaviour {
+
+	public void OnClick() {
+		AdsManager ads = AdsManager.Instance;
+		// Nothing is shown when no AdsManager instance exists.
+		if (ads == null) return;
+		AdsManager.Instance.ShowAds();
+	}
+}
