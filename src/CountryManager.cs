@@ -25,6 +25,7 @@ public class CountryManager : MonoBehaviour
         }
 
         // Runs on duplicates too, before their destruction finishes.
+        LoadCountries();
         LoadCountryFromPrefs();
         LoadAllColors();
     }
@@ -136,7 +137,34 @@ public class CountryManager : MonoBehaviour
                 return ColorGroup.White;
         }
     }
+    /// <summary>
+    /// Home and away kit colours with their colour groups, which decide when player 2 changes kit.
+    /// </summary>
     public void LoadAllColors()
     {
+        LoadCountryColor("Argentina", 117, 170, 219, 25, 35, 80, "blue", "dark");
+        LoadCountryColor("Brazil", 254, 221, 0, 0, 61, 165, "orange", "blue");
+        LoadCountryColor("England", 255, 255, 255, 200, 16, 46, "white", "red");
+        LoadCountryColor("France", 0, 35, 149, 255, 255, 255, "blue", "white");
+        LoadCountryColor("Germany", 255, 255, 255, 30, 30, 30, "white", "dark");
+        LoadCountryColor("Italy", 0, 102, 204, 255, 255, 255, "blue", "white");
+        LoadCountryColor("Netherlands", 255, 102, 0, 0, 32, 91, "orange", "dark");
+        LoadCountryColor("Spain", 198, 11, 30, 255, 255, 255, "red", "white");
+    }
+
+    /// <summary>
+    /// Player 1 wears its home colour; player 2 its home colour unless that clashes with player 1's
+    /// colour group, then its away colour. A country not known yet (online, before the players are
+    /// in) draws white.
+    /// </summary>
+    public static void GetTeamColors(CountryInfo country1, CountryInfo country2, out Color color1, out Color color2)
+    {
+        color1 = country1 != null ? country1.ColorHome : Color.white;
+        color2 = Color.white;
+        if (country2 == null)
+            return;
+
+        bool clash = country1 != null && country1.ColorHomeGroup == country2.ColorHomeGroup;
+        color2 = clash ? country2.ColorAway : country2.ColorHome;
     }
 }

@@ -115,7 +115,7 @@ public class GameManager : MonoBehaviour
     public void AddToScores(bool win, GameType scoreGameType, GameDifficulty scoreGameDifficulty)
     {
         var val = -1;
-        if (scoreGameType == GameType.AI)
+        if (scoreGameType == GameType.SinglePlayer)
         {
             // Each AI result counts twice, in the AI total and in its difficulty bucket; val ends
             // up as the difficulty-specific count reported to the leaderboard.

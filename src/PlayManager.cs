@@ -241,7 +241,7 @@ public class PlayManager : MonoBehaviour
 
         // Only set on a turn handoff to player 2; extra moves in the same turn do not retrigger
         // the AI.
-        if (result == MoveResult.EndTurn && gameType == GameType.AI && PlayerNum == 2)
+        if (result == MoveResult.EndTurn && gameType == GameType.SinglePlayer && PlayerNum == 2)
         {
             willStartAI = true;
         }
@@ -278,7 +278,7 @@ public class PlayManager : MonoBehaviour
             return;
         }
 
-        var aiMode = gameType == GameType.AI && PlayerNum == 1;
+        var aiMode = gameType == GameType.SinglePlayer && PlayerNum == 1;
         var hotseatMode = gameType == GameType.Hotseat;
         var onlineMode = gameType == GameType.Online && KickItMultiplayer.Instance!=null
             && KickItMultiplayer.Instance.myPlayerNumber==PlayerNum
@@ -366,7 +366,7 @@ public class PlayManager : MonoBehaviour
             this.countryPlayer1 = gm.countryManager.selectedCountry1;
             this.countryPlayer2 = gm.countryManager.selectedCountry2;
         }
-        else if (gameType == GameType.AI)
+        else if (gameType == GameType.SinglePlayer)
         {
             this.countryPlayer1 = gm.countryManager.selectedCountry1;
             this.countryPlayer2 = gm.countryManager.GetRandomCountry();

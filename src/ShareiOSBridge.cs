@@ -13,10 +13,16 @@ public class ShareiOSBridge : object
 
     public static void ShareSimpleText(string message)
     {
+#if UNITY_IOS
+        _TAG_ShareSimpleText(message);
+#endif
     }
 
     public static void ShareTextWithImage(string imagePath, string message)
     {
+#if UNITY_IOS
+        _TAG_ShareTextWithImage(imagePath, message);
+#endif
     }
 
    

@@ -13,7 +13,7 @@ public class UI_CountrySelect : MonoBehaviour {
 
 	// Use this for initialization
 	public void Start () {
-
+		GenerateCountryUI();
 	}
 	
 	public void OnSelected(GameObject go) {
