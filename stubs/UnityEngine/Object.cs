@@ -24,12 +24,13 @@ namespace UnityEngine
             return ReferenceEquals(o, null) || o.destroyed;
         }
 
-        // A destroyed object compares equal to null, as in the engine.
+        // A destroyed object compares equal to null, as in the engine; two objects compare by identity.
         public static bool operator ==(Object a, Object b)
         {
-            bool aNull = IsNull(a), bNull = IsNull(b);
-            if (aNull || bNull)
-                return aNull && bNull;
+            if (ReferenceEquals(a, null))
+                return IsNull(b);
+            if (ReferenceEquals(b, null))
+                return IsNull(a);
             return ReferenceEquals(a, b);
         }
 
