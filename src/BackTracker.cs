@@ -9,8 +9,8 @@ using UnityEngine;
 public class BackTracker : MonoBehaviour
 {
     // Node caps keep a turn well under a second, also on crowded boards with long bounce chains.
-    const int MaxNodes = 10000;
-    const int MaxReplyNodes = 10000;
+    const int MaxNodes = 4000;
+    const int MaxReplyNodes = 4000;
     const int MinReplyNodes = 40;
     // Far above the steps a turn can gain, so goals and traps outweigh position.
     const int Goal = 1000;
@@ -40,15 +40,18 @@ public class BackTracker : MonoBehaviour
         // If the cap cut every safe turn short, the best cut paths are finished depth first.
         foreach (bktNode c in cut.OrderByDescending(n => n.GetScore()))
         {
-            if (ends.Exists(n => !Lost(n)) || nodes >= 2 * MaxNodes)
+            if (ends.Exists(n => !Lost(n)) || nodes >= MaxNodes * 3 / 2)
                 break;
-            ends.AddRange(Search(c, nodes + MaxNodes / 4, true, null));
+            ends.AddRange(Search(c, nodes + MaxNodes / 10, true, null));
         }
 
         if (pm.gameDifficulty == GameDifficulty.Hard && !ends.Exists(Won))
             RateReplies(ends);
 
         bktNode pick = Choose(ends);
+        // A path the cap cut short beats a turn that loses at once.
+        if ((pick == null || Lost(pick)) && cut.Count > 0)
+            pick = cut[0];
         map.bktMap = false;
         map.bktEdges.Clear();
 
@@ -56,6 +59,9 @@ public class BackTracker : MonoBehaviour
             foreach (bktNode n in pick.GetNodeList().Skip(1))
                 if (!pm.Move(n.now.x, n.now.y, true))
                     break;
+        // A path the cap cut short keeps the turn, so the computer thinks again from its end.
+        if (pick != null && !pick.endTurn)
+            pm.willStartAI = true;
         pm.aiEngaged = false;
     }
 

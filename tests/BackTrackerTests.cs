@@ -74,6 +74,44 @@ public class BackTrackerTests : Game
         }
     }
 
+    /// <summary>Whether player 1, moving from p, can bounce on to the top goal within its turn.</summary>
+    static bool GoalInReply(Point p)
+    {
+        Map map = PM.gameMap;
+        foreach (Point next in map.GetValidNeighbors(p))
+        {
+            MoveResult result = map.GetMoveResult(p, next, 1);
+            var e = new Edge(p, next);
+            map.bktEdges.Add(e);
+            bool goal = result == MoveResult.Win || result == MoveResult.Accepted && GoalInReply(next);
+            map.bktEdges.Remove(e);
+            if (goal)
+                return true;
+        }
+        return false;
+    }
+
+    [Theory]
+    [InlineData("Medium", true)]
+    [InlineData("Hard", false)]
+    public void HardDeniesAGoalInReplyThatMediumLeaves(string difficulty, bool leavesGoal)
+    {
+        StartGame(difficulty);
+        // Two columns of lines up to player 1's goal: points to bounce along on the way up.
+        for (int y = 3; y < 10; y++)
+        {
+            PM.gameMap.AddEdge(P(2, y), P(2, y + 1));
+            PM.gameMap.AddEdge(P(3, y), P(3, y + 1));
+        }
+        ComputerAt(4, 7, 4, 6);
+        ComputerPlays();
+
+        Assert.Equal(1, PM.PlayerNum);
+        PM.gameMap.bktEdges = new System.Collections.Generic.List<Edge>();
+        PM.gameMap.bktMap = true;
+        Assert.Equal(leavesGoal, GoalInReply(PM.currentLocation));
+    }
+
     [Theory]
     [InlineData("Easy")]
     [InlineData("Medium")]
