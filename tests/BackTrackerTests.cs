@@ -55,22 +55,18 @@ public class BackTrackerTests : Game
     [InlineData("Hard")]
     public void AvoidsAnOwnGoalAndATrap(string difficulty)
     {
-        for (int seed = 0; seed < 3; seed++)
+        // Beside its own goal, from (4,10), and beside the corner (0,0), a trap, from (1,1).
+        foreach (int[] board in new[] { new[] { 4, 9, 4, 10 }, new[] { 2, 2, 1, 1 } })
         {
-            StartGame(difficulty);
-            UnityEngine.Random.InitState(seed);
-            ComputerAt(4, 9, 4, 10);
-            ComputerPlays();
-            Assert.False(PM.gameEnded);
-
-            // From (1,1) the corner (0,0) is a trap.
-            Restart();
-            StartGame(difficulty);
-            UnityEngine.Random.InitState(seed);
-            ComputerAt(2, 2, 1, 1);
-            ComputerPlays();
-            Assert.False(PM.gameEnded);
-            Restart();
+            for (int seed = 0; seed < 3; seed++)
+            {
+                Restart();
+                StartGame(difficulty);
+                UnityEngine.Random.InitState(seed);
+                ComputerAt(board[0], board[1], board[2], board[3]);
+                ComputerPlays();
+                Assert.False(PM.gameEnded);
+            }
         }
     }
 
