@@ -9,11 +9,11 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InBack, OutBack }
+    public enum Ease { Unset, Linear, InQuad, OutQuad, InOutQuad }
 
     public enum LoopType { Restart, Yoyo }
 
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum RotateMode { Fast, LocalAxisAdd }
 
     public abstract class Tween
     {
@@ -99,20 +99,12 @@ namespace DG.Tweening
 
         float Evaluate(float p)
         {
-            const float s = 1.70158f;
             float q = 1 - p;
             return ease switch
             {
                 Ease.Linear => p,
-                Ease.InSine => 1 - Mathf.Cos(p * Mathf.PI / 2),
-                Ease.OutSine => Mathf.Sin(p * Mathf.PI / 2),
-                Ease.InOutSine => (1 - Mathf.Cos(p * Mathf.PI)) / 2,
                 Ease.InQuad => p * p,
                 Ease.InOutQuad => p < 0.5f ? 2 * p * p : 1 - 2 * q * q,
-                Ease.InCubic => p * p * p,
-                Ease.OutCubic => 1 - q * q * q,
-                Ease.InBack => p * p * ((s + 1) * p - s),
-                Ease.OutBack => 1 - q * q * ((s + 1) * q - s),
                 // OutQuad, also the library's default ease.
                 _ => 1 - q * q,
             };
@@ -270,15 +262,14 @@ namespace DG.Tweening
             Shortcut(target, duration, () => target.fillAmount, a => target.fillAmount = a,
                 (f, e) => f + (Mathf.Clamp01(endValue) - f) * e);
 
-        /// <summary>The add modes turn by endValue (LocalAxisAdd on local angles); Fast turns the short way to it.</summary>
+        /// <summary>LocalAxisAdd turns the local angles by endValue; Fast turns the short way to endValue.</summary>
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
-            bool local = mode == RotateMode.LocalAxisAdd;
-            Action<Vector3> set = local ? v => target.localEulerAngles = v : v => target.rotation = Quaternion.Euler(v);
-            return Shortcut(target, duration, () => local ? target.localEulerAngles : target.rotation.eulerAngles, set, (f, e) =>
+            bool add = mode == RotateMode.LocalAxisAdd;
+            return Shortcut(target, duration, () => target.localEulerAngles, v => target.localEulerAngles = v, (f, e) =>
             {
-                Vector3 by = mode >= RotateMode.WorldAxisAdd ? endValue : endValue - f;
-                return f + (mode == RotateMode.Fast ? new Vector3(Wrap(by.x), Wrap(by.y), Wrap(by.z)) : by) * e;
+                Vector3 by = add ? endValue : endValue - f;
+                return f + (add ? by : new Vector3(Wrap(by.x), Wrap(by.y), Wrap(by.z))) * e;
             });
         }
 
