@@ -1,11 +1,12 @@
 using System;
 using System.Globalization;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 /// <summary>
 /// The host's input commands: each acts as the player's touch, key or typing would, then runs one
-/// frame (a drag takes three, wait as many as its seconds).
+/// frame (a drag takes three, wait as many as its seconds); screen prints what would be drawn and runs none.
 /// </summary>
 public static class Commands
 {
@@ -61,11 +62,57 @@ public static class Commands
                 if (Number(arg, out x))
                     Host.RunSeconds(x);
                 return;
+            case "screen":
+                PrintScreen();
+                return;
             default:
                 Console.WriteLine("Unknown command: " + line);
                 return;
         }
         Host.Frame();
+    }
+
+    /// <summary>
+    /// Prints, as a renderer walks the scene, each drawn text, image, sprite, button and line of the
+    /// objects active in the hierarchy.
+    /// </summary>
+    static void PrintScreen()
+    {
+        Console.WriteLine("Scene " + SceneManager.GetActiveScene().name);
+        foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
+            if (text.enabled && !string.IsNullOrEmpty(text.text))
+                Console.WriteLine("  text   " + PathOf(text.transform) + ": " + text.text.Replace("\n", " / "));
+        foreach (var mesh in UnityEngine.Object.FindObjectsOfType<TextMesh>())
+            if (!string.IsNullOrEmpty(mesh.text))
+                Console.WriteLine("  text   " + PathOf(mesh.transform) + ": " + mesh.text.Replace("\n", " / "));
+        foreach (var image in UnityEngine.Object.FindObjectsOfType<Image>())
+            if (image.enabled)
+                Console.WriteLine("  image  " + PathOf(image.transform) + ": " + NameOf(image.sprite));
+        foreach (var sprite in UnityEngine.Object.FindObjectsOfType<SpriteRenderer>())
+            if (sprite.enabled)
+                Console.WriteLine("  sprite " + PathOf(sprite.transform) + ": " + NameOf(sprite.sprite) + " at " + sprite.transform.position);
+        foreach (var button in UnityEngine.Object.FindObjectsOfType<Button>())
+            if (button.enabled)
+                Console.WriteLine("  button " + PathOf(button.transform) + (button.interactable ? "" : " (not interactable)"));
+        foreach (var line in UnityEngine.Object.FindObjectsOfType<LineRenderer>())
+            if (line.enabled)
+                Console.WriteLine("  line   " + End(line, 0) + " - " + End(line, 1) + " " + NameOf(line.material));
+    }
+
+    /// <summary>A line's end in world space: the lines here keep their ends in their own space.</summary>
+    static Vector3 End(LineRenderer line, int index)
+    {
+        return line.transform.position + Vector3.Scale(line.transform.lossyScale, line.GetPosition(index));
+    }
+
+    static string PathOf(Transform transform)
+    {
+        return transform.parent == null ? transform.name : PathOf(transform.parent) + "/" + transform.name;
+    }
+
+    static string NameOf(UnityEngine.Object asset)
+    {
+        return asset == null ? "(none)" : asset.name;
     }
 
     /// <summary>The active GameObject of that name with a T on it; otherwise it says so.</summary>

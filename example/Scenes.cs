@@ -130,10 +130,14 @@ public static class Scenes
         var draw = new GameObject("DrawScript").AddComponent<DrawScript>();
         pm.drawScript = draw;
         draw.MapParent = new GameObject("Map");
-        draw.ball = Sprite("Ball", draw.MapParent.transform).gameObject;
+        // DrawScript places the ball in grid coordinates, so it sits under the grid's offset, as Points does.
+        var pitch = new GameObject("Pitch").transform;
+        pitch.SetParent(draw.MapParent.transform);
+        pitch.localPosition = new Vector3(-pm.sizeX / 2, -pm.sizeY / 2, 0);
+        draw.ball = Sprite("Ball", pitch).gameObject;
         draw.linePrefab = Prefab("Line", typeof(LineRenderer));
         draw.shootPrefab = Prefab("Shoot", typeof(LineRenderer));
-        draw.circlePrefab = new GameObject("Circle", typeof(SpriteRenderer));
+        draw.circlePrefab = Sprite("Circle", null).gameObject;
         new GameObject("Score", typeof(TextMesh)).transform.SetParent(draw.circlePrefab.transform);
         Host.MarkPrefab(draw.circlePrefab);
         draw.lineNone = Material("LineNone");
