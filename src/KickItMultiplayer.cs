@@ -221,13 +221,13 @@ public class KickItMultiplayer : Photon.PunBehaviour, IPunTurnManagerCallbacks
     /// <param name="point">The cell being tested to check if the move is possible. </param>
     public void MakeMoveMultiplayer(Point point, bool endturn )
     {
-        // A move that ends the turn starts the next turn before the move is sent.
+        // The move is sent under its own turn; a move that ends the turn then starts the next.
+        int[] movePoses = { point.x, point.y };
+        turnManager.SendMove(movePoses, endturn);
         if (endturn)
         {
             StartTurn();
         }
-        int[] movePoses = { point.x, point.y };
-        turnManager.SendMove(movePoses, endturn);
     }
     public void OnEndTurn()
     {
@@ -325,7 +325,8 @@ public class KickItMultiplayer : Photon.PunBehaviour, IPunTurnManagerCallbacks
             return false;
         }
 
-        bool isPlayerReady = (bool)player.allProperties["ready"];
+        // A player who has not published "ready" yet is not ready.
+        bool isPlayerReady = (player.allProperties["ready"] as bool?) ?? false;
 
         return isPlayerReady;
     }

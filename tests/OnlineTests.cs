@@ -25,14 +25,13 @@ public class OnlineTests : Game
         get { return PhotonNetwork.room.customProperties["Turn"] is int t ? t : 0; }
     }
 
-    /// <summary>The other device's move as its KickItMultiplayer sends it: a finishing move begins the next turn.</summary>
+    /// <summary>The other device's move as its KickItMultiplayer sends it: after a finishing move the next turn begins.</summary>
     static void OtherMoves(PhotonTestClient other, int x, int y, bool finished)
     {
-        int turn = Turn;
-        if (finished)
-            other.SetRoomProperties(new Hashtable { { "Turn", ++turn }, { "TStart", PhotonNetwork.ServerTimestamp } });
         other.RaiseEvent(finished ? KickItTurnManager.EvFinalMove : KickItTurnManager.EvMove,
-            new Hashtable { { "turn", turn }, { "move", new[] { x, y } } });
+            new Hashtable { { "turn", Turn }, { "move", new[] { x, y } } });
+        if (finished)
+            other.SetRoomProperties(new Hashtable { { "Turn", Turn + 1 }, { "TStart", PhotonNetwork.ServerTimestamp } });
         Do("wait 1");
     }
 
@@ -65,8 +64,15 @@ public class OnlineTests : Game
         Assert.NotNull(Find("WaitForOtherPlayer"));
         Assert.True(PM.gameEnded);
 
-        var other = Other();
+        // The other player joins before it is ready: the game waits.
+        var other = new PhotonTestClient("Bob");
+        other.Connect();
+        other.SetPlayerProperties(new Hashtable { { "country", "Brazil" } });
         other.JoinRandomRoom();
+        Do("wait 1");
+        Assert.True(PM.gameEnded);
+        Assert.False(Logged("Exception"));
+        other.SetPlayerProperties(new Hashtable { { "ready", true } });
         Do("wait 1");
         Assert.Equal("Bob", PM.Player2Name.text);
         Assert.Equal("Pele", PM.Player1Name.text);
@@ -79,6 +85,8 @@ public class OnlineTests : Game
         var sent = (Hashtable)other.Events.Last().Content;
         Assert.Equal(KickItTurnManager.EvFinalMove, other.Events.Last().Code);
         Assert.Equal(new[] { PM.currentLocation.x, PM.currentLocation.y }, (int[])sent["move"]);
+        // Sent under the turn it finished, before the next one began.
+        Assert.Equal(Turn - 1, sent["turn"]);
         // Only the player to move may move.
         Point before = PM.currentLocation;
         Do("drag 0 150");
