@@ -80,7 +80,7 @@ public class MainMenuManager : MonoBehaviour {
         // Going back to the panel before the last drops the last instead of appending, so [X, A,
         // B] plus A becomes [X, A].
         if (preOldPanel != null && preOldPanel == newPanel) {
-            PanelHistory.Remove(oldPanel);
+            PanelHistory.RemoveAt(PanelHistory.Count - 1);
             return;
         }
 
@@ -104,12 +104,12 @@ public class MainMenuManager : MonoBehaviour {
             return;
         }
 
-        // The current panel is popped. Re-entering the new last entry then finds it already on
-        // top, so no duplicate is added.
+        // The current panel is popped from the end, as it may stand earlier too. Re-entering the
+        // new last entry then finds it already on top, so no duplicate is added.
         var lastMenu = PanelHistory.LastOrDefault();
         if (lastMenu != null)
         {
-            PanelHistory.Remove(lastMenu);
+            PanelHistory.RemoveAt(PanelHistory.Count - 1);
         }
 
         lastMenu = PanelHistory.LastOrDefault();

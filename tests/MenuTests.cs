@@ -28,6 +28,18 @@ public class MenuTests : Game
     }
 
     [Fact]
+    public void EscapeAfterTapsOnASlidingPanelStepsBackOnePanelAtATime()
+    {
+        // Taps on "PlayMode" while it slides out bring "SinglePlayer" into the history twice.
+        Do("click Play", "wait 1", "click QuickGame", "click Hotseat", "click Leaderboards", "click QuickGame", "key Escape");
+        Assert.Equal("Leaderboards", ActivePanel);
+        Do("click QuickGame", "click Leaderboards", "wait 1", "key Escape");
+        Assert.Equal("Hotseat", ActivePanel);
+        Do("key Escape");
+        Assert.Equal("SinglePlayer", ActivePanel);
+    }
+
+    [Fact]
     public void HelpStepsThroughSlidesThenShowsMain()
     {
         Do("click Help");
