@@ -27,7 +27,8 @@ public class MainMenuManager : MonoBehaviour {
     private void OnEnable()
     {
         // The handler stays registered while the object is disabled and is removed only on
-        // destroy.
+        // destroy, so it is taken off first to be added once.
+        LanguageManager.onLanguageChanged -= LanguageManager_onLanguageChanged;
         LanguageManager.onLanguageChanged += LanguageManager_onLanguageChanged;
     }
 
@@ -193,6 +194,13 @@ public class MainMenuManager : MonoBehaviour {
                            newPanel.gameObject.SetActive(false);
                            newPanel.gameObject.SetActive(true);
                        });
+        }
+        else {
+            // Without a slide the old panel goes at once and the new one takes the stretched layout.
+            if (oldPanel != null && oldPanel != newPanel) {
+                oldPanel.gameObject.SetActive(false);
+            }
+            SetRectToStretch(newPanel.RT);
         }
 
         UpdateAllThings();

@@ -478,7 +478,9 @@ public class PlayManager : MonoBehaviour
 
     private IEnumerator WaitAndEndCo(int winPlayer)
     {
-        // The end screen waits until the final move's animation has played.
+        // The end screen waits until the final move's animation has played. That move is queued
+        // after this starts, so the wait looks from the next frame on.
+        yield return null;
         while (drawScript.drawingMoves)
         {
             yield return null;

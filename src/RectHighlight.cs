@@ -38,6 +38,8 @@ public class RectHighlight : MonoBehaviour {
 	/// outline.
 	/// </summary>
 	public void OnValidate() {
+		// A component just added has no target to fit yet.
+		if (Highlighted == null) return;
 		if (Enabled) HighlightOn();
 		else HighlightOff();
 

@@ -34,6 +34,8 @@ public class SoundManager : MonoBehaviour
         set
         {
             m_Mute = value;
+            // A set value is not overwritten by a later first load.
+            m_MuteLoaded = true;
             UpdateMute();
             SaveMute();
         }

@@ -89,7 +89,7 @@ public class UI_Timer : MonoBehaviour {
 
         }; 
 
-        timerImage.rectTransform.DOSizeDelta( startSize, 1.5f ).SetEase( Ease.OutQuad ).OnComplete( tw );
+        timerImage.rectTransform.DOSizeDelta( startSize, 1.5f ).SetEase( Ease.OutQuad ).SetId( timerImage ).OnComplete( tw );
 
         Color col = timerImage.color;
         col.a = 1;

@@ -54,10 +54,10 @@ public class UI_TurnTimer : MonoBehaviour {
             return;
         }
 
-        if( stage0 < amount && amount <= stage1 )
+        if( amount <= stage1 )
         {
-            // Medium at 0.7 moving to danger near 0.01; at 0.355 the blend is 1 - 0.345/0.69 =
-            // 0.5, halfway.
+            // Medium at 0.7 moving to danger at 0.01 and below; at 0.355 the blend is
+            // 1 - 0.345/0.69 = 0.5, halfway.
             timerImageFill.color = Color.Lerp( mediumColor, dangerColor, 1 - ( amount - stage0 )/( stage1 - stage0 ) );
         }
         else if( stage1 < amount && amount <= stage2 )
@@ -67,7 +67,7 @@ public class UI_TurnTimer : MonoBehaviour {
         }
         else
         {
-            // Reached above 0.95 and also at or below 0.01.
+            // Reached above 0.95.
             timerImageFill.color = safeColor;
         }
 
