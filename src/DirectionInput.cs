@@ -108,22 +108,20 @@ public class DirectionInput : MonoBehaviour
         Vector3 upright = new Vector3(1, 1, 0).normalized;
         Vector3 upleft = new Vector3(-1, 1, 0).normalized;
 
-        // The name says right, but this is the down-right diagonal used at index 3.
-        Vector3 right = new Vector3(1, -1, 0).normalized;
-        // The name says downright, but this is the down-left diagonal used at index 5.
-        Vector3 downright = new Vector3(-1, -1, 0).normalized;
+        Vector3 downright = new Vector3(1, -1, 0).normalized;
+        Vector3 downleft = new Vector3(-1, -1, 0).normalized;
 
         float distUp = Vector3.Distance(forward, Vector3.up);
         float distUpRight = Vector3.Distance(forward, upright);
         float distRight = Vector3.Distance(forward, Vector3.right);
 
-        float distRightDown = Vector3.Distance(forward, right);        
+        float distRightDown = Vector3.Distance(forward, downright);        
         float distDown = Vector3.Distance(forward, Vector3.down);
 
-        float distDowwnLeft = Vector3.Distance(forward, downright);
+        float distDownLeft = Vector3.Distance(forward, downleft);
         float distLeft = Vector3.Distance(forward, Vector3.left);
 
-        float distMinus = Vector3.Distance(forward, upleft);
+        float distUpLeft = Vector3.Distance(forward, upleft);
 
         float[] distances = new float[8];
         distances[0] = distUp;
@@ -133,9 +131,9 @@ public class DirectionInput : MonoBehaviour
         distances[3] = distRightDown;
         distances[4] = distDown;
 
-        distances[5] = distDowwnLeft;
+        distances[5] = distDownLeft;
         distances[6] = distLeft;
-        distances[7] = distMinus;
+        distances[7] = distUpLeft;
 
         int minimum = 0;
         for (int i = 1; i < 8; i++)
