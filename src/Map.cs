@@ -45,13 +45,11 @@ public class Map
     {
         // generate points for board
         model = new Point[sizeX, sizeY];
-        // Loop names are swapped (y over sizeX), but the indices still fill model[x, y] with
-        // Point(x, y).
-        for (int y = 0; y < sizeX; y++)
+        for (int x = 0; x < sizeX; x++)
         {
-            for (int x = 0; x < sizeY; x++)
+            for (int y = 0; y < sizeY; y++)
             {
-                model[y, x] = new Point(y, x);
+                model[x, y] = new Point(x, y);
             }
         }
 
@@ -66,8 +64,8 @@ public class Map
 
         // These are the board points next to each goal, skipped below so the border has a gap at
         // each goal.
-        Point bottomWin = getPoint(sizeX / 2, sizeY - 1);
-        Point topWin = getPoint(sizeX / 2, 0);
+        Point topWin = getPoint(sizeX / 2, sizeY - 1);
+        Point bottomWin = getPoint(sizeX / 2, 0);
 
         // left
         for (int i = 0; i < sizeY - 1; i++)
@@ -125,21 +123,21 @@ public class Map
 
         switch (num)
         {
-            case 0: // right
+            case 0: // up
                 return getPoint(p.x, p.y + 1);
             case 1: // right-up
                 return getPoint(p.x + 1, p.y + 1);
-            case 2: // up
+            case 2: // right
                 return getPoint(p.x + 1, p.y);
-            case 3: // left-up
+            case 3: // right-down
                 return getPoint(p.x + 1, p.y - 1);
-            case 4: // left
+            case 4: // down
                 return getPoint(p.x, p.y - 1);
             case 5: // left-down
                 return getPoint(p.x - 1, p.y - 1);
-            case 6: // down
+            case 6: // left
                 return getPoint(p.x - 1, p.y);
-            case 7: // right-down
+            case 7: // left-up
                 return getPoint(p.x - 1, p.y + 1);
         }
         return null;
@@ -280,18 +278,18 @@ public class Map
         Edge.AddEdge(tmpEdges, tmpEdge);
 
         // player lost
-        bool losePoint1 = point2 == this.winPoint2 && player == 1;
-        bool losePoint2 = point2 == this.winPoint1 && player == 2;
+        bool player1Lost = point2 == winPoint2 && player == 1;
+        bool player2Lost = point2 == winPoint1 && player == 2;
 
-        if (losePoint1 || losePoint2)
+        if (player1Lost || player2Lost)
             return MoveResult.Lose;
 
 
         // player won
-        bool winPoint1 = point2 == this.winPoint1 && player == 1;
-        bool winPoint2 = point2 == this.winPoint2 && player == 2;
+        bool player1Won = point2 == winPoint1 && player == 1;
+        bool player2Won = point2 == winPoint2 && player == 2;
 
-        if (winPoint1 || winPoint2)
+        if (player1Won || player2Won)
             return MoveResult.Win;
 
         // check lose condition
