@@ -278,8 +278,7 @@ public class KickItMultiplayer : Photon.PunBehaviour, IPunTurnManagerCallbacks
         {
 
             string countryChosen = GameManager.Instance.countryManager.selectedCountry1.name;
-            Hashtable props;
-            props = new Hashtable {
+            Hashtable props = new Hashtable {
                 { "country", countryChosen}
             };
             currentPlayer.SetCustomProperties(props);
@@ -309,9 +308,7 @@ public class KickItMultiplayer : Photon.PunBehaviour, IPunTurnManagerCallbacks
 
     void SetPlayerReadyState(bool ready)
     {
-        string countryChosen = GameManager.Instance.countryManager.selectedCountry1.name;
-        Hashtable props;
-        props = new Hashtable {
+        Hashtable props = new Hashtable {
                 { "ready", ready}
             };
         currentPlayer.SetCustomProperties(props);
@@ -326,9 +323,7 @@ public class KickItMultiplayer : Photon.PunBehaviour, IPunTurnManagerCallbacks
         }
 
         // A player who has not published "ready" yet is not ready.
-        bool isPlayerReady = (player.allProperties["ready"] as bool?) ?? false;
-
-        return isPlayerReady;
+        return (player.allProperties["ready"] as bool?) ?? false;
     }
    
    void GetPlayerCountryInfo(PhotonPlayer player, out CountryInfo countryInfo)
@@ -503,7 +498,7 @@ public class KickItMultiplayer : Photon.PunBehaviour, IPunTurnManagerCallbacks
     void IPunTurnManagerCallbacks.OnTurnTimeEnds(int turn)
     {
         // On time-out the game continues with the other player number.
-        int nextPlayerNum = (int)PlayManager.Instance.PlayerNum == 1 ? 2 : 1;
+        int nextPlayerNum = PlayManager.Instance.PlayerNum == 1 ? 2 : 1;
         PlayManager.Instance.WaitAndEnd(nextPlayerNum);
         Debug.Log("Turn time ended! " + turn);
     }
