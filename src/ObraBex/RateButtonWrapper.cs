@@ -17,7 +17,6 @@ namespace ObraBex
 	            }
 	        });
 	    }
-	    static UnityEngine.Events.UnityAction sz;
 
 	}
 }
