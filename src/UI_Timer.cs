@@ -30,7 +30,7 @@ public class UI_Timer : MonoBehaviour {
                 if( !PlayManager.Instance.aiEngaged )
                 {
                     timerActive = false;
-                    StartCoroutine( PlayTimerAnimation2() );
+                    StartCoroutine( PlayTimerAnimationOut() );
                 }
             }
         }
@@ -71,7 +71,7 @@ public class UI_Timer : MonoBehaviour {
     /// <summary>
     /// Shrinks to a fifth over 1.5 s while fading out in 0.5 s, then hides the image.
     /// </summary>
-    public IEnumerator PlayTimerAnimation2()
+    public IEnumerator PlayTimerAnimationOut()
     {
 
         yield return new WaitForEndOfFrame();
