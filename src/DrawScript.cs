@@ -205,16 +205,16 @@ public class DrawScript : MonoBehaviour
         lr.sortingLayerName = "Default";
         lr.sortingOrder = 0;
 
-        int play = PlayManager.Instance.PlayerNum;
-        if (play == 0)
+        int player = PlayManager.Instance.PlayerNum;
+        if (player == 0)
         {
             lr.material = lineNone;
         }
-        else if (play == 1)
+        else if (player == 1)
         {
             lr.material = linePlayer1;
         }
-        else if (play == 2)
+        else if (player == 2)
         {
             lr.material = linePlayer2;
         }
@@ -243,11 +243,7 @@ public class DrawScript : MonoBehaviour
             // Destroy only acts in play mode, so outside it nothing is removed.
             if (Application.isPlaying)
             {
-                GameObject g = children[i].gameObject;
-                Destroy(g);
-            }
-            else
-            {
+                Destroy(children[i].gameObject);
             }
         }
     }
@@ -257,11 +253,9 @@ public class DrawScript : MonoBehaviour
         var info1 = PlayManager.Instance.countryPlayer1;
         var info2 = PlayManager.Instance.countryPlayer2;
 
-        Color color1 = default(Color);
-        Color color2 = default(Color);
+        Color color1;
+        Color color2;
 
-        // color1 and color2 are overwritten through the out parameters; the defaults only satisfy
-        // definite assignment.
         CountryManager.GetTeamColors(info1, info2, out color1, out color2);
 
         linePlayer1.color = color1;
