@@ -589,15 +589,11 @@ public class PlayManager : MonoBehaviour
             wonMe = winPlayer == 1;
         }
 
-        bool bRankedGame = true;
-        rankedGame = true;
-
         bool bPrivateGame = gameType == GameType.Online && KickItConnect.Instance.isPrivateGame;
         // Hotseat and private online games neither update stats nor trigger review prompts.
-        bRankedGame = !bPrivateGame && !(gameType == GameType.Hotseat);
-        rankedGame = bRankedGame;
+        rankedGame = !bPrivateGame && !(gameType == GameType.Hotseat);
 
-        if (bRankedGame)
+        if (rankedGame)
         {
             GameManager.Instance.AddToScores(wonMe, gameType, this.gameDifficulty);
         }
