@@ -115,7 +115,7 @@ public class SoundManager : MonoBehaviour
         m_MuteLoaded = true;
         // A missing key reads as 0, so a fresh install starts unmuted.
         int load = PlayerPrefs.GetInt("Mute");
-        m_Mute = load == 1 ? true : false;
+        m_Mute = load == 1;
     }
     Sequence MenuIntroSeq;
     public void MainMenuMusicIntro()
@@ -164,7 +164,6 @@ public class SoundManager : MonoBehaviour
 
         if (MenuIntroSeq != null && MenuIntroSeq.IsPlaying())
         {
-            menuIntro = GetAudioSourceWithClip("menu intro");
             // Running fades are killed first so they cannot fight the fade-outs below.
             MenuIntroSeq.Kill();
 
