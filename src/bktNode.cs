@@ -272,9 +272,9 @@ public class bktNode
     public void UpdateBScore()
     {
         // bscore mirrors BranchScore only when it is set; a null leaves the old bscore.
-        if (BranchScore is int)
+        if (BranchScore.HasValue)
         {
-            bscore = (int)BranchScore;
+            bscore = BranchScore.Value;
         }
     }
 }
