@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-public class ShareiOSBridge : object
+public class ShareiOSBridge
 {
     /// <summary>
     /// __Internal resolves these from the app binary, so the native functions exist only in iOS
