@@ -6,6 +6,6 @@ public class UI_AdsButton : MonoBehaviour {
 		AdsManager ads = AdsManager.Instance;
 		// Nothing is shown when no AdsManager instance exists.
 		if (ads == null) return;
-		AdsManager.Instance.ShowAds();
+		ads.ShowAds();
 	}
 }
